@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class EnemyAttack : MonoBehaviour
+{
+    public GameObject enemy;
+
+    private EnemyController enemyController;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        enemyController = enemy.GetComponentInParent(typeof(EnemyController)) as EnemyController;
+    }
+
+    private void OnTriggerEnter2D(Collider2D collision)
+    {
+        if(collision.gameObject.CompareTag("Player"))
+        {
+            int damage = enemyController.damage;
+            GameController.instance.UpdateHP(-damage);
+        }
+    }
+}
