@@ -45,6 +45,7 @@ namespace UnityEngine.SceneManagement
     {
         public string name;
         public int buildIndex;
+        public int handle;
     }
 
     public static class SceneManager
@@ -69,7 +70,7 @@ namespace UnityEngine.SceneManagement
 
         internal static void Load(int index)
         {
-            active = new Scene { name = scenes[index].name, buildIndex = index };
+            active = new Scene { name = scenes[index].name, buildIndex = index, handle = active.handle + 1 };
             PlayerLoop.Build(scenes[index].build);
         }
 
