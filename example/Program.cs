@@ -49,14 +49,14 @@ public static class Game
                 case "call": return Call(words[1], words.Skip(2).ToArray());
                 case "slider":
                     Find(words[1]).GetComponent<Slider>().value = Number(words[2]);
-                    PlayerLoop.Frame();
+                    Step();
                     return "ok";
                 case "axis":
                     Input.SetAxis(words[1], Number(words[2]));
                     return "ok";
                 case "press":
                     Input.PressButton(words[1]);
-                    PlayerLoop.Frame();
+                    Step();
                     return "ok";
                 case "run":
                     for (int i = (int)Math.Round(Number(words[1]) / PlayerLoop.step); i > 0; i--) PlayerLoop.Frame();
@@ -67,16 +67,25 @@ public static class Game
                 case "show": return Show();
             }
         }
-        catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is NullReferenceException)
+        catch (Exception e)
         {
             return "error: " + e.Message;
         }
         return "unknown command: " + words[0];
     }
 
+    // One frame, and one more after a scene has loaded, so that its scripts have started.
+    static void Step()
+    {
+        int scene = SceneManager.GetActiveScene().handle;
+        PlayerLoop.Frame();
+        if (SceneManager.GetActiveScene().handle != scene) PlayerLoop.Frame();
+    }
+
     static float Number(string word) => float.Parse(word, Invariant);
 
-    static GameObject Find(string name) => PlayerLoop.All().First(g => g.name == name);
+    static GameObject Find(string name) =>
+        PlayerLoop.All().FirstOrDefault(g => g.name == name) ?? throw new ArgumentException("no object " + name);
 
     // What a UI button or scene event does: a public method of a script in the scene, then one frame.
     static string Call(string target, string[] args)
@@ -89,7 +98,7 @@ public static class Game
         if (method == null) return "no " + target + " taking " + args.Length + " arguments";
         object[] values = method.GetParameters().Select((p, i) => Convert.ChangeType(args[i], p.ParameterType, Invariant)).ToArray();
         object result = method.Invoke(script, values);
-        PlayerLoop.Frame();
+        Step();
         return result == null ? "ok" : result.ToString();
     }
 
@@ -112,7 +121,8 @@ public static class Game
             if (go.GetComponent<EnemyController>() != null && go.activeInHierarchy)
                 text.Append($"enemy {go.name}: HP {go.GetComponent<EnemyController>().hp}, {Body(go)}\n");
         }
-        foreach (GameObject go in objects.Where(g => g.GetComponent<WeaponController>() != null || g.GetComponent<ProjectileController>() != null || g.GetComponent<EnemyWeaponController>() != null))
+        foreach (GameObject go in objects.Where(g => g.GetComponent<WeaponController>() != null || g.GetComponent<ProjectileController>() != null
+            || g.GetComponent<EnemyWeaponController>() != null || g.GetComponent<Camera>() != null || g.GetComponent<Parallax>() != null))
             text.Append($"{go.name} at {go.transform.position}\n");
         GameData save = DataController.instance.gameData;
         text.Append("save:" + Fields(save) + "\n");
