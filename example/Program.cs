@@ -122,7 +122,8 @@ public static class Game
                 text.Append($"enemy {go.name}: HP {go.GetComponent<EnemyController>().hp}, {Body(go)}\n");
         }
         foreach (GameObject go in objects.Where(g => g.GetComponent<WeaponController>() != null || g.GetComponent<ProjectileController>() != null
-            || g.GetComponent<EnemyWeaponController>() != null || g.GetComponent<Camera>() != null || g.GetComponent<Parallax>() != null))
+            || g.GetComponent<EnemyWeaponController>() != null || g.GetComponent<Camera>() != null || g.GetComponent<Parallax>() != null
+            || g.GetComponent<HPPotionController>() != null || g.name.EndsWith("Drop")))
             text.Append($"{go.name} at {go.transform.position}\n");
         GameData save = DataController.instance.gameData;
         text.Append("save:" + Fields(save) + "\n");

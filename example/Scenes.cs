@@ -196,7 +196,7 @@ public static class Scenes
         enemyWeapon.projectile = shot;
 
         var spawner = Make("EnemySpawner", active: false);
-        Enemy("SpawnedEnemy", 40, 2, player, drops, spawner);
+        Enemy("SpawnedEnemy", 40, 2, player, drops, spawner).bossSpawn = true;
         game.enemySpawner = spawner;
     }
 

@@ -317,7 +317,7 @@ public class GameTests
 
         Assert.False(Find("SpawnedEnemy").activeInHierarchy);
         Do("call GameController.ActivateEnemySpawner", "run 0.5");
-        Assert.True(Find("SpawnedEnemy").transform.position.x > 40);
+        Assert.True(Find("SpawnedEnemy").transform.position.x < 40);
         Do("call GameController.DeactiveEnemySpawner");
         Assert.False(Find("SpawnedEnemy").activeInHierarchy);
     }
