@@ -69,7 +69,7 @@ public static class Game
         }
         catch (Exception e)
         {
-            return "error: " + e.Message;
+            return "error: " + (e.InnerException ?? e).Message;
         }
         return "unknown command: " + words[0];
     }
@@ -87,7 +87,7 @@ public static class Game
     static GameObject Find(string name) =>
         PlayerLoop.All().FirstOrDefault(g => g.name == name) ?? throw new ArgumentException("no object " + name);
 
-    // What a UI button or scene event does: a public method of a script in the scene, then one frame.
+    // What a UI button or scene event does: a public method of a script in the scene, then a step.
     static string Call(string target, string[] args)
     {
         string[] parts = target.Split('.');
