@@ -78,13 +78,13 @@ namespace UnityEngine
                 body.transform.position = body.transform.position + (Vector3)(body.velocity * Time.deltaTime);
 
             List<Collider2D> colliders = objects.SelectMany(g => g.components.OfType<Collider2D>()).Where(c => c.enabled).ToList();
+            List<Rigidbody2D> bodies = colliders.Select(c => c.attachedRigidbody).ToList();
             var touching = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider2D a = colliders[i], b = colliders[j];
-                    Rigidbody2D bodyA = a.attachedRigidbody, bodyB = b.attachedRigidbody;
-                    if (bodyA == bodyB || !a.Overlaps(b.Box)) continue;
+                    if (bodies[i] == bodies[j] || !a.Overlaps(b.Box)) continue;
                     touching.Add((a, b));
                     bool was = contacts.Contains((a, b));
                     if (a.isTrigger || b.isTrigger)
