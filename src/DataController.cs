@@ -267,7 +267,7 @@ public class DataController : MonoBehaviour
     public void SaveData(GameData data)
     {
         FileStream file = new FileStream(dataFilePath, FileMode.Create);
-        binaryFormatter.Serialize(file, gameData);
+        binaryFormatter.Serialize(file, data);
         file.Close();
 
         Debug.Log("Data Saved");

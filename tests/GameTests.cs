@@ -248,6 +248,10 @@ public class GameTests
         Do("call GameController.LoadMainMenu");
         Assert.Equal(("MainMenu", 1), (Scene, Save.currentChapter));
         Assert.True(Save.chapterData[1].timeTaken > 1);
+
+        Do("call MainMenuController.LoadSaveGameScene", "call DataController.RefreshData", "call GameController.UpdateCoinsCollected", "call GameController.LoadMainMenu");
+        Game.Start();
+        Assert.Equal(1, Save.chapterData[1].coinsCollected);
     }
 
     [Fact]
