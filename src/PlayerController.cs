@@ -333,10 +333,10 @@ public class PlayerController : MonoBehaviour
                 sp1AttackInstance.flipDirection = false;
                 sp1AttackInstance.character = gameObject.transform;
             }
-
-            // mobile button
-            spAttack1ButtonPressed = false;
         }
+
+        // mobile button
+        spAttack1ButtonPressed = false;
         
     }
 
@@ -382,10 +382,10 @@ public class PlayerController : MonoBehaviour
                 sp2AttackInstance.flipDirection = false;
                 sp2AttackInstance.character = gameObject.transform;
             }
-
-            // mobile button
-            spAttack2ButtonPressed = false;
         }
+
+        // mobile button
+        spAttack2ButtonPressed = false;
 
     }
 

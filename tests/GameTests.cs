@@ -149,6 +149,8 @@ public class GameTests
         Assert.Equal(0, Data.sp);
         Assert.Single(PlayerLoop.All(), g => g.name == "SPAttack1");
         Assert.Single(PlayerLoop.All(), g => g.name == "SPAttack2");
+        Do("call MobileUIController.OnPressMobileButtonSPAttack1", "call MobileUIController.OnPressMobileButtonSPAttack2", "call GameController.UpdateSP 30");
+        Assert.Equal(30, Data.sp);
 
         EnemyController enemy = Find("Enemy").GetComponent<EnemyController>();
         Do("run 0.5", "axis Horizontal 1", "run 0.02", "axis Horizontal 0");
