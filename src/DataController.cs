@@ -289,8 +289,12 @@ public class DataController : MonoBehaviour
             if (SystemInfo.deviceType == DeviceType.Handheld)
             {
                 string filepath = System.IO.Path.Combine(Application.streamingAssetsPath, "game.dat");
-                File.Delete(filepath);
-                File.Copy(dataFilePath, filepath);
+                try
+                {
+                    File.Delete(filepath);
+                    File.Copy(dataFilePath, filepath);
+                }
+                catch (System.Exception) { } // streaming assets are read-only on some handhelds; the save still loads below
             }
             
             if (devMode && SystemInfo.deviceType == DeviceType.Desktop)
