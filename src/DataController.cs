@@ -247,9 +247,10 @@ public class DataController : MonoBehaviour
     {
         if (File.Exists(dataFilePath))
         {
-            FileStream file = new FileStream(dataFilePath, FileMode.Open);
-            gameData = (GameData)binaryFormatter.Deserialize(file);
-            file.Close();
+            using (FileStream file = new FileStream(dataFilePath, FileMode.Open))
+            {
+                gameData = (GameData)binaryFormatter.Deserialize(file);
+            }
 
             Debug.Log("Data Refreshed");
         }
