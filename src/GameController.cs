@@ -30,6 +30,7 @@ public class GameController : MonoBehaviour
 
     private bool timerOn = false;
     private bool isPaused = false;
+    private bool isPlayerDead = false;
     private string dataFilePath;
     BinaryFormatter binaryFormatter;
 
@@ -219,6 +220,8 @@ public class GameController : MonoBehaviour
             if (gameData.hp <= 0)
             {
                 gameData.hp = 0;
+                if (isPlayerDead) return;
+                isPlayerDead = true;
                 PlayerDiedAnimation(player);
                 gameData.chapterData[chapterNumber].numberOfTimesKilled += 1;
                 UpdateScore(-50);
