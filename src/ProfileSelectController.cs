@@ -50,6 +50,7 @@ public class ProfileSelectController : MonoBehaviour
 
     public void CreateNewGame()
     {
+        if (character != "Warrior" && character != "Thief") return;
         DataController.instance.CreateData();
         DataController.instance.gameData.sex = sex;
         DataController.instance.gameData.character = character;
