@@ -9,7 +9,7 @@ public class EnemyPlayerDetection : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        enemyController = enemy.GetComponentInParent(typeof(EnemyController)) as EnemyController;
+        enemyController = enemy.GetComponentInParent<EnemyController>();
     }
 
     private void OnTriggerEnter2D(Collider2D collision)

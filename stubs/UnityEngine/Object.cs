@@ -97,12 +97,11 @@ namespace UnityEngine
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 
-        public Component GetComponentInParent(Type type)
+        public T GetComponentInParent<T>()
         {
             for (Transform t = transform; t != null; t = t.parent)
-                foreach (Component c in t.gameObject.components)
-                    if (type.IsInstanceOfType(c)) return c;
-            return null;
+                if (t.gameObject.GetComponent<T>() is T c) return c;
+            return default;
         }
 
         public bool CompareTag(string tag) => this.tag == tag;
