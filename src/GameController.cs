@@ -204,8 +204,6 @@ public class GameController : MonoBehaviour
 
     private void UpdateTimer()
     {
-        float timeTaken = gameData.chapterData[chapterNumber].timeTaken;
-        
         gameData.chapterData[chapterNumber].timeTaken += Time.deltaTime;
         textTimer.text = "" + (int)gameData.chapterData[chapterNumber].timeTaken;
         
